@@ -601,7 +601,7 @@ public class ModelHandler : MonoBehaviour
             SetHairShader("_RimColor", color3);
             SetHairShader("_SpecularColor", color4);
         }
-        if (itemType == "brow")
+        if (itemType == "eyebrow")
         {
             Color color2;
             PaletteDB paletteElem = StyleDB.Pallets.Find(elem => { return elem.index == SaveData.Instance.BrowPaletteIndex; });
