@@ -692,7 +692,7 @@ public class ModelHandler : MonoBehaviour
     protected void SyncAnimationTime(GameObject obj)
     {
         obj.transform.localPosition = Vector3.zero;
-        obj.transform.localRotation = Quaternion.Euler(0, 0, 0);
+        obj.transform.localRotation = Quaternion.identity;
         Animator target = baseBody.GetComponent<Animator>();
         Animator targetanimator = obj.GetComponent<Animator>();
         if (targetanimator != null)
