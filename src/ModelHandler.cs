@@ -586,7 +586,7 @@ public class ModelHandler : MonoBehaviour
         {
             // Hair colors come from the saved palette and are set again on every hair change,
             // because the new hair instance has fresh materials.
-            PaletteDB hairColor = StyleDB.Pallets.Find(elem => { return elem.index == SaveData.Instance.HairPaletteIndex; });
+            PaletteDB hairColor = StyleDB.Palettes.Find(elem => { return elem.index == SaveData.Instance.HairPaletteIndex; });
             Color color;
             ColorUtility.TryParseHtmlString(hairColor.hair_color, out color);
             Color color2;
@@ -604,7 +604,7 @@ public class ModelHandler : MonoBehaviour
         if (itemType == "eyebrow")
         {
             Color color2;
-            PaletteDB paletteElem = StyleDB.Pallets.Find(elem => { return elem.index == SaveData.Instance.BrowPaletteIndex; });
+            PaletteDB paletteElem = StyleDB.Palettes.Find(elem => { return elem.index == SaveData.Instance.BrowPaletteIndex; });
             ColorUtility.TryParseHtmlString(paletteElem.brow_color, out color2);
             SetEyebrowColor(color2);
         }

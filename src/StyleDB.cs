@@ -70,7 +70,7 @@ public static class StyleDB
     public static List<ItemDB> Items;
     public static List<EyeballDB> Eyeballs;
     public static List<ExpressionDB> Expressions;
-    public static List<PaletteDB> Pallets;
+    public static List<PaletteDB> Palettes;
     public static List<CameraDB> CameraSettings;
 
     static StyleDB()
@@ -79,7 +79,7 @@ public static class StyleDB
         Items = db["Items"].ToObject<List<ItemDB>>();
         Eyeballs = db["Eyeballs"].ToObject<List<EyeballDB>>();
         Expressions = db["Expressions"].ToObject<List<ExpressionDB>>();
-        Pallets = db["Pallets"].ToObject<List<PaletteDB>>();
+        Palettes = db["Palettes"].ToObject<List<PaletteDB>>();
         CameraSettings = db["CameraSettings"].ToObject<List<CameraDB>>();
     }
 
